@@ -73,7 +73,7 @@ namespace MiteFen
 			SqlCommand latestPostDate = new SqlCommand("SELECT MAX(DateAdded) FROM blog_Content WHERE BlogID = @blogID AND PostType = 1", connection);
 			latestPostDate.Parameters.AddWithValue("@blogID", this.BlogID);
 			
-			DateTime maxDate = (DateTime) latestPostDate.ExecuteScalar();
+			DateTime maxDate = latestPostDate.ExecuteScalar() as DateTime? ?? DateTime.Now;
 			
 			this.WriteStartBlog(title, subtitle, root, maxDate);
 		}

@@ -52,6 +52,7 @@ namespace MiteFen.Tests
 				new[] { "4 Sooner Bob http://bob.org c4", "3 Later Ann http://ann.org c3" },
 				posts[0].Element(BlogML + "comments").Elements().Select(comment => string.Join(" ", (string) comment.Attribute("id"), (string) comment.Element(BlogML + "title"), (string) comment.Attribute("user-name"), (string) comment.Attribute("user-url"), (string) comment.Element(BlogML + "content"))));
 			Assert.Empty(posts[1].Element(BlogML + "comments").Elements());
+			Assert.Empty(Export("(1, 2, 1, -1, 1, 'me', 'Other blog', NULL, '2026-03-01 10:00:00', '2026-03-01 10:00:00', 'x', 0);").Element(BlogML + "posts").Elements());
 		}
 
 		[Fact]
